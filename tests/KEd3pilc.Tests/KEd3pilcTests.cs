@@ -166,16 +166,24 @@ namespace KEd3pilcBD.Tests
         }
 
         [Fact]
-        public void EjecutarSQL_IniciaSesionDeNuevoTrasPerderLaSesion()
+        public void TrasPerderLaSesion_IniciaSesionDeNuevoSinReenviarEscrituras()
         {
             var direccion = "localhost:" + PuertoLibre();
             var otro = ServidorKEd3pilc.Abrir("net.tcp://" + direccion + "/KEd3pilc");
+            Action reabrir = () => { otro.Abort(); otro = ServidorKEd3pilc.Abrir("net.tcp://" + direccion + "/KEd3pilc"); };
             using (var kactus = Conectar(direccion))
             {
                 kactus.AsignaEmpresa(new object[] { "EMP2" });
-                otro.Abort();
-                otro = ServidorKEd3pilc.Abrir("net.tcp://" + direccion + "/KEd3pilc");
-                Assert.Equal(0, kactus.EjecutarSQL(new object[] { "SELECT 2" }, out object salida, out string error));
+                kactus.Procesar(new object[] { "cierre" }, out object salida, out string error);
+                reabrir();
+                Assert.Equal(0, kactus.Progreso(new object[] { "cierre" }, out salida, out error));
+                Assert.Equal(new object[] { "cierre", 50 }, (object[])salida);
+                reabrir();
+                object owner = null;
+                Assert.Throws<COMException>(() => kactus.AS_ApplyUpdates("cierres", "c1", 0, out int errores, ref owner));
+                reabrir();
+                Assert.Throws<COMException>(() => kactus.EjecutarSQL(new object[] { "SELECT 2" }, out salida, out error));
+                Assert.Equal(0, kactus.EjecutarSQL(new object[] { "SELECT 2" }, out salida, out error));
                 Assert.Equal(new object[] { null, "SELECT 2" }, (object[])salida);
             }
             otro.Close();

@@ -48,12 +48,10 @@ namespace KEd3pilcBD
                 if (r == null) return DBNull.Value;
                 return r;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
                 InicializaServer();
-                var r = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (r == null) return DBNull.Value;
-                return r;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -517,14 +515,10 @@ namespace KEd3pilcBD
                 pDataOUT = o;
                 return r;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
                 InicializaServer();
-                var Data_IN = (object[])pDataIN;
-                object[] o;
-                var r = com.EjecutarSQL(Data_IN, out o, out pStError);
-                pDataOUT = o;
-                return r;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
