@@ -166,7 +166,7 @@ namespace KEd3pilcBD.Tests
         }
 
         [Fact]
-        public void TrasPerderLaSesion_IniciaSesionDeNuevoSinReenviarEscrituras()
+        public void TrasPerderLaSesion_InformaElFalloOIniciaSesionDeNuevoSinReenviarEscrituras()
         {
             var direccion = "localhost:" + PuertoLibre();
             var otro = ServidorKEd3pilc.Abrir("net.tcp://" + direccion + "/KEd3pilc");
@@ -185,6 +185,10 @@ namespace KEd3pilcBD.Tests
                 Assert.Throws<COMException>(() => kactus.EjecutarSQL(new object[] { "SELECT 2" }, out salida, out error));
                 Assert.Equal(0, kactus.EjecutarSQL(new object[] { "SELECT 2" }, out salida, out error));
                 Assert.Equal(new object[] { null, "SELECT 2" }, (object[])salida);
+                var segundo = Conectar(direccion);
+                reabrir();
+                Assert.Equal(1, kactus.Procesar(new object[] { "otro" }, out salida, out error));
+                Assert.Equal(1, segundo.ProgramLogin(new object[] { "ana", "secreto" }, out object datos, out error));
             }
             otro.Close();
         }

@@ -255,13 +255,13 @@ namespace KEd3pilcBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -552,14 +552,14 @@ namespace KEd3pilcBD
                 pDataOut = 0;
                 pStError = e.Message;
 
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 pDataOut = 0;
                 pStError = e.Message;
 
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
