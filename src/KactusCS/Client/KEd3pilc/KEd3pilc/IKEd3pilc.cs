@@ -7,7 +7,7 @@ namespace KEd3pilcBD
     [Guid("9BFF9BFC-682D-4143-8A10-25F18FF75C44")]
     public interface IKEd3pilc
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
