@@ -63,7 +63,7 @@ namespace KEd3pilcBD
         {
             CommandText = CommandText ?? "";
             Params = DBNull.Value.Equals(Params) ? "" : Params;
-            var Params_in = (Params is Object[] && !DBNull.Value.Equals(Params)) ? (Object[])Params : new Object[1] { Params };
+            var Params_in = (Params is Object[]) ? (Object[])Params : new Object[1] { Params };
             try
             {
                 var r = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText,
@@ -316,16 +316,12 @@ namespace KEd3pilcBD
         //Fin método generico
 
 
-        //Inicio BuscarFechaServidorn
+        //Inicio BuscarFechaServidor
         public DateTime BuscarFechaServidor()
         {
             try
             {
-                var r = com.BuscarFechaServidor();
-
-                return r;
-
-
+                return com.BuscarFechaServidor();
             }
             catch (FaultException e)
             {
@@ -348,7 +344,7 @@ namespace KEd3pilcBD
                 throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
-        //Fin método BuscarFechaServidorn
+        //Fin método BuscarFechaServidor
 
         //Inicio ActualizarSalidas
         public void ActualizarSalidas(string pStCodProg)
@@ -420,7 +416,7 @@ namespace KEd3pilcBD
         }
         //Fin Buscar Path
 
-        //Inicio GenerarRTM
+        //Inicio GenerarRMT
         public int GenerarRMT(object pDataIN)
         {
 
@@ -428,12 +424,7 @@ namespace KEd3pilcBD
             {
                 object[] Data_IN = (object[])pDataIN;
 
-                var r = com.GenerarRMT(Data_IN);
-
-
-
-                return r;
-
+                return com.GenerarRMT(Data_IN);
             }
             catch (FaultException e)
             {
@@ -456,7 +447,7 @@ namespace KEd3pilcBD
                 throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
-        //Fin GenerarRTM
+        //Fin GenerarRMT
 
 
         //Inicio Asigna Empresa
